@@ -1,7 +1,6 @@
 using Microsoft.Extensions.DependencyInjection;
 using RoseExporter.Auth;
 using RoseExporter.Services;
-using System.Reflection.Metadata;
 using System.Text;
 
 namespace RoseExporter
@@ -16,9 +15,7 @@ namespace RoseExporter
         [STAThread]
         static void Main(string[] args)
         {
-            // To customize application configuration such as set high DPI settings or default font,
-            // see https://aka.ms/applicationconfiguration.
-            Application.SetHighDpiMode(HighDpiMode.SystemAware);
+            // System-aware high DPI is set by app.manifest, since net48 has no SetHighDpiMode.
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
 

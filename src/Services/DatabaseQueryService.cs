@@ -144,7 +144,7 @@ namespace RoseExporter.Services
                 // Splits on every "GO" substring, case-sensitive, not only on batch-separator
                 // lines, so an identifier or text containing "GO" is also cut; empty and
                 // whitespace-only pieces are dropped before each batch is sent on its own.
-                List<string> sqlStatements = GetQuery(SQLQueryFileName).Split("GO", StringSplitOptions.RemoveEmptyEntries)
+                List<string> sqlStatements = GetQuery(SQLQueryFileName).Split(new[] { "GO" }, StringSplitOptions.RemoveEmptyEntries)
                     .Where(s => !string.IsNullOrWhiteSpace(s))
                     .Select(s => s.TrimStart().TrimEnd())
                     .ToList();

@@ -63,11 +63,13 @@ namespace RoseExporter.Services
         public async Task<List<AppInstance>> GetApplicationsInstancesAsync(string baseAddress = "")
         {
             var appInstances = new List<AppInstance>();
+            // Kept outside the try, since net48's HttpRequestException carries no status code.
+            HttpResponseMessage response = null;
             try
             {
                 using (var roseClient = await RoseClient(baseAddress))
                 {
-                    var response = await roseClient.GetAsync(GetApplicationsInstancesUrl);
+                    response = await roseClient.GetAsync(GetApplicationsInstancesUrl);
                     response.EnsureSuccessStatusCode();
                     string responseContent = await response.Content.ReadAsStringAsync();
                     appInstances = JsonConvert.DeserializeObject<List<AppInstance>>(responseContent);
@@ -75,9 +77,9 @@ namespace RoseExporter.Services
             }
             catch (HttpRequestException httpEx)
             {
-                if (httpEx.StatusCode.HasValue)
+                if (response != null)
                 {
-                    if (httpEx.StatusCode.Value == HttpStatusCode.NotFound)
+                    if (response.StatusCode == HttpStatusCode.NotFound)
                     {
                         // The retry always passes a non-empty base address, so RoseClient uses
                         // that alternate endpoint instead of the default one.
@@ -187,13 +189,14 @@ namespace RoseExporter.Services
         /// </summary>
         public async Task<bool> CheckIfSAFTWasGeneratedAsync(string route, Guid legalDeclarationId)
         {
+            HttpResponseMessage response = null;
             try
             {
                 var endpoint = string.Format(GetCheckGenerateSAFTURL, route, legalDeclarationId);
                 using (var roseClient = await RoseClient())
                 {
                     LoggerService.LogInfo("GET " + endpoint);
-                    var response = await roseClient.GetAsync(endpoint);
+                    response = await roseClient.GetAsync(endpoint);
                     response.EnsureSuccessStatusCode();
 
                     var responseContent = await response.Content.ReadAsStringAsync();
@@ -212,10 +215,10 @@ namespace RoseExporter.Services
             catch (HttpRequestException ex)
             {
                 LoggerService.LogError(ex.Message);
-                if (ex.StatusCode.HasValue)
+                if (response != null)
                 {
                     // A 500 is treated as final and is not retried.
-                    if (ex.StatusCode.Value == HttpStatusCode.InternalServerError)
+                    if (response.StatusCode == HttpStatusCode.InternalServerError)
                     {
                         throw new Exception("The SAF-T file was not successfully generated. For more information, see errors in Rose.");
                     }
@@ -312,7 +315,7 @@ namespace RoseExporter.Services
                     string decodedContent = encoding.GetString(contentBytes);
 
                     // Write the decoded content to the file
-                    await File.WriteAllTextAsync(filePath, decodedContent, encoding);
+                    File.WriteAllText(filePath, decodedContent, encoding);
                     try
                     {
                         if (isToZip)

@@ -204,8 +204,11 @@ namespace RoseExporter.Auth
                 DeviceAuthorizationResponse authResponse = JsonConvert.DeserializeObject<DeviceAuthorizationResponse>(content);
 
                 // Opens the verification page in the default browser; UseShellExecute is required
-                // for a URL to open through the shell on .NET 8.
-                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(authResponse.VerificationUriComplete) { UseShellExecute = true });
+                // for a URL to open through the shell on .NET 8. Mono's shell cannot open a URL on
+                // Unix, so xdg-open opens it there.
+                System.Diagnostics.Process.Start(Environment.OSVersion.Platform == PlatformID.Unix
+                    ? new System.Diagnostics.ProcessStartInfo("xdg-open", authResponse.VerificationUriComplete) { UseShellExecute = false }
+                    : new System.Diagnostics.ProcessStartInfo(authResponse.VerificationUriComplete) { UseShellExecute = true });
 
                 return authResponse;
             }

@@ -1,0 +1,74 @@
+using Microsoft.Extensions.DependencyInjection;
+using RoseExporter;
+using RoseExporter.Auth;
+using RoseExporter.Resources;
+using RoseExporter.Services;
+
+public class LoginTests
+{
+    private const string User = "ana.sousa@exemplo.pt";
+    private readonly ServiceProvider services = TestApp.Services();
+
+    [Fact]
+    public async Task SignInGivesTheUsersTokenAndRefreshesItOnceExpired()
+    {
+        var auth = services.GetRequiredService<AuthProvider>();
+        Assert.Equal(User, await auth.GetUserIdAsync());
+
+        var token = await auth.GetTokenAsync();
+        var accessToken = token.AccessToken;
+        token.ExpirationDateTime = DateTime.Now.AddSeconds(-1);
+        var refreshed = await auth.GetTokenAsync();
+        Assert.NotEqual(accessToken, refreshed.AccessToken);
+        Assert.True(refreshed.ExpirationDateTime > DateTime.Now.AddMinutes(50));
+        Assert.Equal(User, await auth.GetUserIdAsync());
+    }
+
+    [Fact]
+    public async Task ListsTheSubscriptionsAndTheChosenOnesCompanies()
+    {
+        var exporter = services.GetRequiredService<ExporterService>();
+        await exporter.GetSubscriptionsAsync();
+        Assert.Equal(["100001", "100002"], exporter.AppInstances.Select(a => a.Key));
+
+        exporter.SelectSubscription(exporter.AppInstances[1]);
+        Assert.Contains("Database=Rose", ExporterService.GetConnectionStringFromSelectedSubscription());
+        var companies = await exporter.GetCompaniesAsync();
+        Assert.Equal(["SOUSA", "LOJA2", "NOVA", "ANTIGA [Inativa]"], companies.Select(c => c.Description));
+        Assert.Equal([false, false, false, true], companies.Select(c => c.IsDeleted));
+    }
+
+    [Fact]
+    public async Task NotFoundRetriesAgainstTheRawEndpoint()
+    {
+        var rose = services.GetRequiredService<RoseService>();
+        var instances = await rose.GetApplicationsInstancesAsync(Settings.GetRoseEndpoint() + "gone/");
+        Assert.Equal(2, instances.Count);
+    }
+
+    [Fact]
+    public void LoginWindowKeepsOneCompanyForSaftAndOpensItsExportWindow()
+    {
+        TestApp.OnUiThread(async () =>
+        {
+            var login = services.GetRequiredService<LoginSubscription>();
+            login.Show();
+            var companies = TestApp.Control<CheckedListBox>(login, "Companies_CheckedList");
+            var exporterSelector = TestApp.Control<ComboBox>(login, "ExporterSelector");
+            await TestApp.Until(() => companies.Items.Count == 4 && exporterSelector.Items.Count == 2);
+            Assert.Equal("Autenticação efetuada com sucesso", TestApp.Control<Label>(login, "Auth_Lbl").Text);
+            Assert.Equal(["SOUSA", "LOJA2", "NOVA"], companies.CheckedItems.Cast<Company>().Select(c => c.NaturalKey));
+            Assert.False(TestApp.Control<CheckBox>(login, "SelectAllCompanies_CheckBox").Checked);
+
+            exporterSelector.SelectedIndex = 1;
+            Assert.Equal(["SOUSA"], companies.CheckedItems.Cast<Company>().Select(c => c.NaturalKey));
+            companies.SetItemChecked(1, true);
+            Assert.Equal(["LOJA2"], companies.CheckedItems.Cast<Company>().Select(c => c.NaturalKey));
+
+            TestApp.Control<Button>(login, "Select_Btn").PerformClick();
+            Assert.False(login.Visible);
+            Assert.Single(Application.OpenForms.OfType<SaftExporter>());
+            Assert.Equal(["LOJA2"], ExporterService.SelectedInfo.SelectedCompanies.Select(c => c.NaturalKey));
+        });
+    }
+}

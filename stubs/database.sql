@@ -30,3 +30,28 @@ INSERT INTO FinancialCore.FinancialYears (Id, Year, YearTypeId, CompanyId) VALUE
 
 CREATE USER 'rose'@'127.0.0.1' IDENTIFIED BY 'rose';
 GRANT ALL PRIVILEGES ON *.* TO 'rose'@'127.0.0.1';
+
+-- The data that the workbook exports read, through the procedures that src/SQLQueries creates.
+-- NOVA has no cost centers; one of SOUSA's has no description, which the export requires.
+CREATE TABLE Rose.CostCenters (
+    CompanyKey VARCHAR(50) NOT NULL,
+    Code VARCHAR(20) NOT NULL,
+    Description VARCHAR(200) NULL,
+    Budget DECIMAL(12, 2) NULL,
+    StartDate DATE NULL
+);
+INSERT INTO Rose.CostCenters (CompanyKey, Code, Description, Budget, StartDate) VALUES
+    ('SOUSA', 'CC01', 'Administração', 15000.50, '2023-01-01'),
+    ('SOUSA', 'CC02', 'Comercial', 32000.00, '2023-03-15'),
+    ('SOUSA', 'CC03', '', NULL, NULL),
+    ('LOJA2', 'CC01', 'Loja', 8000.00, '2024-01-01');
+
+CREATE TABLE Rose.Currencies (
+    Code CHAR(3) NOT NULL PRIMARY KEY,
+    Description VARCHAR(100) NOT NULL,
+    Decimals INT NOT NULL
+);
+INSERT INTO Rose.Currencies (Code, Description, Decimals) VALUES
+    ('EUR', 'Euro', 2),
+    ('USD', 'Dólar americano', 2),
+    ('JPY', 'Iene', 0);

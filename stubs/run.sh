@@ -28,12 +28,12 @@ dotnet build -nologo -v q "$here/Server" >"$run/build.log" || { cat "$run/build.
 mariadb-install-db --no-defaults --datadir="$run/data" --user="$user" --auth-root-authentication-method=normal \
     --skip-test-db >"$run/install.log" 2>&1 || { cat "$run/install.log" >&2; exit 1; }
 mariadbd --no-defaults --datadir="$run/data" --socket="$run/mysql.sock" --pid-file="$run/mysql.pid" \
-    --port=13306 --bind-address=127.0.0.1 --sql-mode=MSSQL --user="$user" >"$run/mariadb.log" 2>&1 &
+    --port=13306 --bind-address=127.0.0.1 --sql-mode=MSSQL --character-set-server=utf8mb4 --user="$user" >"$run/mariadb.log" 2>&1 &
 for _ in $(seq 60); do
     mariadb-admin --no-defaults --socket="$run/mysql.sock" -uroot ping >/dev/null 2>&1 && break
     sleep 0.5
 done
-mariadb --no-defaults --socket="$run/mysql.sock" -uroot <"$here/database.sql"
+mariadb --no-defaults --socket="$run/mysql.sock" -uroot --default-character-set=utf8mb4 <"$here/database.sql"
 
 dotnet "$here/Server/bin/Debug/net10.0/Stubs.dll" --urls http://127.0.0.1:5187 --Data "$here/subscriptions.json" \
     >"$run/server.log" 2>&1 &

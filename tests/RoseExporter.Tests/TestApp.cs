@@ -1,5 +1,6 @@
 using Microsoft.Extensions.DependencyInjection;
 using RoseExporter;
+using RoseExporter.Services;
 using System.Reflection;
 
 // The services, selection and token are static in the app, so the tests run one at a time.
@@ -18,34 +19,90 @@ static class TestApp
         return services.BuildServiceProvider();
     }
 
+    /// <summary>
+    /// Signs in, picks the first subscription and the named companies, and exports into a new
+    /// folder, as the login window and the folder dialog leave the selection.
+    /// </summary>
+    public static async Task<string> Select(ExporterService exporter, params string[] companies)
+    {
+        await exporter.GetSubscriptionsAsync();
+        exporter.SelectSubscription(exporter.AppInstances[0]);
+        exporter.SelectedCompanies((await exporter.GetCompaniesAsync()).Where(c => companies.Contains(c.NaturalKey)).ToList());
+        var folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+        typeof(ExporterService).GetProperty(nameof(ExporterService.FolderToSaveDocuments)).SetValue(null, folder);
+        return folder;
+    }
+
     public static T Control<T>(Form form, string name) =>
         (T)form.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
 
     /// <summary>
-    /// Runs the body on a UI thread with its own message loop, as Application.Run gives the forms.
+    /// Runs the body on the UI thread, whose message loop gives the forms what Application.Run
+    /// gives them, and closes the forms that it leaves open.
     /// </summary>
     public static void OnUiThread(Func<Task> body)
     {
-        Exception failure = null;
+        var done = new TaskCompletionSource<bool>();
+        uiThread.Value.Post(async _ =>
+        {
+            try
+            {
+                await body();
+                done.SetResult(true);
+            }
+            catch (Exception e)
+            {
+                done.SetException(e);
+            }
+            finally
+            {
+                answering?.Dispose();
+                answering = null;
+                foreach (var form in Application.OpenForms.Cast<Form>().ToList())
+                {
+                    form.Dispose();
+                }
+            }
+        }, null);
+        done.Task.GetAwaiter().GetResult();
+    }
+
+    // One UI thread for the whole run: Mono's WindowsFormsSynchronizationContext posts to the
+    // thread that first made one.
+    private static readonly Lazy<SynchronizationContext> uiThread = new(() =>
+    {
+        var ready = new TaskCompletionSource<SynchronizationContext>();
         var thread = new Thread(() =>
         {
-            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
-            var task = body();
-            while (!task.IsCompleted)
-            {
-                Application.DoEvents();
-                Thread.Sleep(10);
-            }
-            failure = task.Exception?.InnerException;
-            foreach (var form in Application.OpenForms.Cast<Form>().ToList())
-            {
-                form.Dispose();
-            }
-        });
+            var context = new WindowsFormsSynchronizationContext();
+            SynchronizationContext.SetSynchronizationContext(context);
+            ready.SetResult(context);
+            Application.Run();
+        }) { IsBackground = true };
         thread.SetApartmentState(ApartmentState.STA);
         thread.Start();
-        thread.Join();
-        if (failure != null) throw failure;
+        return ready.Task.Result;
+    });
+
+    private static System.Windows.Forms.Timer answering;
+
+    /// <summary>
+    /// Closes each message box that the forms show on this UI thread, and keeps its text.
+    /// </summary>
+    public static List<string> AnswerMessageBoxes()
+    {
+        var texts = new List<string>();
+        var timer = answering = new System.Windows.Forms.Timer { Interval = 100 };
+        timer.Tick += (sender, e) =>
+        {
+            foreach (var box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
+            {
+                texts.Add((string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box));
+                box.Close();
+            }
+        };
+        timer.Start();
+        return texts;
     }
 
     /// <summary>Lets the form's own handlers run until the condition holds.</summary>

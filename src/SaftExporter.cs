@@ -136,7 +136,7 @@ namespace RoseExporter
 
             if (ExporterService.NumberOfSAFTNotCreated > 0)
             {
-                messageInfo += $"  • {ExporterService.NumberOfXLSXFilesWithoutData} ficheiros SAF-T não foram criados.\n";
+                messageInfo += $"  • {ExporterService.NumberOfSAFTNotCreated} ficheiros SAF-T não foram criados.\n";
             }
             if (ExporterService.ZipError)
             {

@@ -283,6 +283,7 @@ namespace RoseExporter.Services
             if (!string.IsNullOrEmpty(route))
             {
                 string companyKey = SelectedInfo.SelectedCompanies.Select(s => s.NaturalKey).First();
+                LoggerService.SetCompanyLogFileName(SelectedInfo.SelectedInstance.Key, companyKey);
                 string subscriptionKey = string.Format(FolderFormat, SelectedInfo.SelectedInstance.Key, companyKey);
                 // All years go into one folder, so the error logs for this subscription and
                 // company are written beside the files.
@@ -295,7 +296,7 @@ namespace RoseExporter.Services
                 {
                     // Tags the log entries written in this iteration with the year being
                     // processed.
-                    LoggerService.SetDefaultLogInfo($"SAF-T Accounting: {year}");
+                    LoggerService.SetDefaultLogInfo($"SAF-T Accounting: {year.Year}");
                     try
                     {
                         var legalDeclarationId = await _roseService.CreateLegalDeclarationAsync(route, year.Year, companyKey);

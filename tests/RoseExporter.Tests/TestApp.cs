@@ -1,5 +1,6 @@
 using Microsoft.Extensions.DependencyInjection;
 using RoseExporter;
+using RoseExporter.Resources;
 using RoseExporter.Services;
 using System.Reflection;
 
@@ -14,6 +15,8 @@ static class TestApp
     public static ServiceProvider Services()
     {
         Settings.AppEnviroment = "PD";
+        // A fresh selection, as at the program's start.
+        typeof(ExporterService).GetProperty(nameof(ExporterService.SelectedInfo)).SetValue(null, new SelectedInfo());
         var services = new ServiceCollection();
         typeof(Program).GetMethod("ConfigureServices", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, [services]);
         return services.BuildServiceProvider();

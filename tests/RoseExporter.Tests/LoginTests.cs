@@ -51,11 +51,9 @@ public class LoginTests
     {
         TestApp.OnUiThread(async () =>
         {
-            var login = services.GetRequiredService<LoginSubscription>();
-            login.Show();
+            var login = await TestApp.ShowLogin(services);
             var companies = TestApp.Control<CheckedListBox>(login, "Companies_CheckedList");
             var exporterSelector = TestApp.Control<ComboBox>(login, "ExporterSelector");
-            await TestApp.Until(() => companies.Items.Count == 4 && exporterSelector.Items.Count == 2);
             Assert.Equal("Autenticação efetuada com sucesso", TestApp.Control<Label>(login, "Auth_Lbl").Text);
             Assert.Equal(["SOUSA", "LOJA2", "NOVA"], companies.CheckedItems.Cast<Company>().Select(c => c.NaturalKey));
             Assert.False(TestApp.Control<CheckBox>(login, "SelectAllCompanies_CheckBox").Checked);
@@ -67,7 +65,8 @@ public class LoginTests
 
             TestApp.Control<Button>(login, "Select_Btn").PerformClick();
             Assert.False(login.Visible);
-            Assert.Single(Application.OpenForms.OfType<SaftExporter>());
+            var years = TestApp.Control<CheckedListBox>(Application.OpenForms.OfType<SaftExporter>().Single(), "YearsToExport_CheckedList");
+            await TestApp.Until(() => years.Items.Count > 0);
             Assert.Equal(["LOJA2"], ExporterService.SelectedInfo.SelectedCompanies.Select(c => c.NaturalKey));
         });
     }

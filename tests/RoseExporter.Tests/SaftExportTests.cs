@@ -76,10 +76,11 @@ public class SaftExportTests
     {
         TestApp.OnUiThread(async () =>
         {
-            var folder = await TestApp.Select(exporter, "SOUSA");
-            var login = services.GetRequiredService<LoginSubscription>();
-            var window = new SaftExporter(exporter, login);
-            window.Show();
+            var login = await TestApp.ShowLogin(services);
+            TestApp.Control<ComboBox>(login, "ExporterSelector").SelectedIndex = 1;
+            var folder = TestApp.ChooseNewFolder();
+            TestApp.Control<Button>(login, "Select_Btn").PerformClick();
+            var window = Application.OpenForms.OfType<SaftExporter>().Single();
             var years = TestApp.Control<CheckedListBox>(window, "YearsToExport_CheckedList");
             await TestApp.Until(() => years.Items.Count > 0);
             Assert.Equal([2023, 2024], years.CheckedItems.Cast<FinancialYear>().Select(y => y.Year));

@@ -23,17 +23,37 @@ static class TestApp
     }
 
     /// <summary>
-    /// Signs in, picks the first subscription and the named companies, and exports into a new
-    /// folder, as the login window and the folder dialog leave the selection.
+    /// Signs in, picks the first subscription and the named companies, and a new folder, as the
+    /// login window and the folder dialog leave the selection.
     /// </summary>
     public static async Task<string> Select(ExporterService exporter, params string[] companies)
     {
         await exporter.GetSubscriptionsAsync();
         exporter.SelectSubscription(exporter.AppInstances[0]);
         exporter.SelectedCompanies((await exporter.GetCompaniesAsync()).Where(c => companies.Contains(c.NaturalKey)).ToList());
+        return ChooseNewFolder();
+    }
+
+    /// <summary>What the folder dialog leaves when the user picks a new folder.</summary>
+    public static string ChooseNewFolder()
+    {
         var folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
         typeof(ExporterService).GetProperty(nameof(ExporterService.FolderToSaveDocuments)).SetValue(null, folder);
         return folder;
+    }
+
+    /// <summary>
+    /// Shows the login window as Program starts it, once it has signed in and listed the first
+    /// subscription's companies.
+    /// </summary>
+    public static async Task<LoginSubscription> ShowLogin(ServiceProvider services)
+    {
+        var login = services.GetRequiredService<LoginSubscription>();
+        login.Show();
+        var companies = Control<CheckedListBox>(login, "Companies_CheckedList");
+        var exporterSelector = Control<ComboBox>(login, "ExporterSelector");
+        await Until(() => companies.Items.Count == 4 && exporterSelector.Items.Count == 2);
+        return login;
     }
 
     public static T Control<T>(Form form, string name) =>

@@ -59,10 +59,14 @@ public class WorkbookExportTests
     {
         TestApp.OnUiThread(async () =>
         {
-            var folder = await TestApp.Select(exporter, "NOVA");
-            var login = services.GetRequiredService<LoginSubscription>();
-            var window = new global::RoseExporter.RoseExporter(exporter, login);
-            window.Show();
+            var login = await TestApp.ShowLogin(services);
+            var companies = TestApp.Control<CheckedListBox>(login, "Companies_CheckedList");
+            companies.SetItemChecked(0, false);
+            companies.SetItemChecked(1, false);
+            var folder = TestApp.ChooseNewFolder();
+            var next = TestApp.Control<Button>(login, "Select_Btn");
+            next.PerformClick();
+            var window = Application.OpenForms.OfType<global::RoseExporter.RoseExporter>().Single();
             var files = TestApp.Control<CheckedListBox>(window, "FilesToExport_CheckedList");
             Assert.Equal(["Centros de Custo", "Moedas"], files.CheckedItems.Cast<XlsxFileSettings>().Select(f => f.Description));
 
@@ -76,9 +80,8 @@ public class WorkbookExportTests
             TestApp.Control<Button>(window, "Back_Btn").PerformClick();
             Assert.True(window.IsDisposed);
             Assert.True(login.Visible);
-            var again = new global::RoseExporter.RoseExporter(exporter, login);
-            again.Show();
-            again.Close();
+            next.PerformClick();
+            Application.OpenForms.OfType<global::RoseExporter.RoseExporter>().Single().Close();
             Assert.True(login.IsDisposed);
         });
     }

@@ -15,11 +15,12 @@ public static class Accounting
     private static readonly TimeSpan GenerationTime = TimeSpan.FromSeconds(1);
     private static readonly ConcurrentDictionary<Guid, (string Route, LegalDeclaration Declaration, DateTime? GeneratedAt)> declarations = new();
 
-    public static void Map(WebApplication app, SignIn signIn, string subscriptionsJson)
+    public static void Map(WebApplication app, SignIn signIn, JsonElement subscriptions)
     {
         Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+        var subscriptionsJson = subscriptions.GetRawText();
         // Route -> the connection string of that subscription's database.
-        var databases = JsonDocument.Parse(subscriptionsJson).RootElement.EnumerateArray()
+        var databases = subscriptions.EnumerateArray()
             .Select(s => s.GetProperty("resources"))
             .ToDictionary(r => r.GetProperty("Route").GetString()!, r => r.GetProperty("RepositoryData").GetString()!);
 

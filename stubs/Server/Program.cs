@@ -9,7 +9,7 @@ var app = builder.Build();
 using var data = JsonDocument.Parse(File.ReadAllText(app.Configuration["Data"] ?? "subscriptions.json"));
 var signIn = new SignIn(data.RootElement.GetProperty("user").GetString()!);
 signIn.Map(app);
-Accounting.Map(app, signIn, data.RootElement.GetProperty("subscriptions").GetRawText());
+Accounting.Map(app, signIn, data.RootElement.GetProperty("subscriptions"));
 QueryProxy.Map(app);
 
 app.Run();

@@ -11,6 +11,7 @@ namespace RoseExporter
     public partial class LoginSubscription : Form
     {
         private readonly ExporterService exporterService;
+        private Task companiesLoading = Task.CompletedTask;
 
         public LoginSubscription(ExporterService _exporterService)
         {
@@ -51,6 +52,8 @@ namespace RoseExporter
                 SubscriptionSelector.DataSource = exporterService.AppInstances;
                 SubscriptionSelector.DisplayMember = "description";
                 SubscriptionSelector.ValueMember = "key";
+                // The form stays locked until those companies have loaded.
+                await companiesLoading;
 
                 Auth_Lbl.Text = "Autenticação efetuada com sucesso";
             }
@@ -139,7 +142,7 @@ namespace RoseExporter
             if (ExporterService.SelectedInfo.SelectedInstance == null || selectAppInstance != null && selectAppInstance.Key != ExporterService.SelectedInfo.SelectedInstance.Key)
             {
                 exporterService.SelectSubscription(SubscriptionSelector.SelectedItem as Primavera.Juice.Apps.Client.Rest.Models.AppInstance);
-                await GetCompanies();
+                await (companiesLoading = GetCompanies());
             }
         }
 
@@ -180,7 +183,8 @@ namespace RoseExporter
                     }
                 }
 
-                if (SelectAllCompanies_CheckBox.Enabled)
+                // The form is locked here, so the mode tells whether SelectAll is in use.
+                if ((ExporterSelector.SelectedItem as ExportType)?.Type != ExportTypeEnum.SAF_T)
                 {
                     // Setting Checked raises CheckedChanged: true checks every item; false leaves
                     // items as they are, since some stay unchecked. An empty list yields true.
@@ -202,7 +206,7 @@ namespace RoseExporter
         private void LockForm(bool lockForm = true)
         {
             // Only top-level controls are toggled. UnlockForm re-enables all of them, SelectAll
-            // included.
+            // only outside SAF-T mode.
             foreach (Control control in Controls)
             {
                 control.Enabled = !lockForm;
@@ -212,6 +216,7 @@ namespace RoseExporter
         private void UnlockForm(bool lockForm = true)
         {
             LockForm(false);
+            SelectAllCompanies_CheckBox.Enabled = (ExporterSelector.SelectedItem as ExportType)?.Type != ExportTypeEnum.SAF_T;
         }
 
         private void Select_Btn_Click(object sender, EventArgs e)

@@ -59,8 +59,9 @@ namespace RoseExporter.Auth
         }
 
         /// <summary>
-        /// Device authorization runs only once per process and the token is cached in static
-        /// fields, so every AuthProvider instance shares one sign-in and one token.
+        /// Device authorization runs again only after a sign-in or a refresh has failed, and the
+        /// token is cached in static fields, so every AuthProvider instance shares one sign-in and
+        /// one token.
         /// </summary>
         public async Task<TokenResponse> GetTokenAsync()
         {
@@ -121,8 +122,8 @@ namespace RoseExporter.Auth
                     // error code leaves it, and the failure is logged and thrown.
                     if (error != AuthorizationPending && error != SlowDown) break;
 
-                    // The delay stays at the interval from the device authorization response, even
-                    // when the server answers slow_down.
+                    // slow_down asks for 5 more seconds between polls from then on.
+                    if (error == SlowDown) pollingDelay += 5;
                     await Task.Delay(TimeSpan.FromSeconds(pollingDelay));
                 }
                 LoggerService.LogError($"Token request failed with error: {errorData.Error}.", "", true);
@@ -130,6 +131,9 @@ namespace RoseExporter.Auth
             }
             catch (Exception)
             {
+                // An expired or revoked refresh token is dropped, so the next call signs in anew.
+                DeviceAuthorizationResponse = null;
+                TokenResponse = null;
                 throw;
             }
         }
@@ -170,6 +174,7 @@ namespace RoseExporter.Auth
                     // answers authorization_pending, and the loop waits and asks again.
                     if (error != AuthorizationPending && error != SlowDown) break;
 
+                    if (error == SlowDown) pollingDelay += 5;
                     await Task.Delay(TimeSpan.FromSeconds(pollingDelay));
                 }
                 LoggerService.LogError($"Token request failed with error: {errorData.Error}.", "", true);
@@ -177,6 +182,8 @@ namespace RoseExporter.Auth
             }
             catch (Exception)
             {
+                // A denied or expired device code is dropped, so the next call asks for a new one.
+                DeviceAuthorizationResponse = null;
                 throw;
             }
         }

@@ -195,8 +195,9 @@ namespace RoseExporter.Services
                     throw new Exception("Não existem subscrições activas.");
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                LoggerService.LogError(ex.Message);
                 throw new Exception("Não foi possível obter as instâncias da aplicação, consulte os registos de erros para obter mais informações.");
             }
         }

@@ -56,9 +56,8 @@ namespace RoseExporter.Services
         }
 
         /// <summary>
-        /// A 404 from the default endpoint retries once against the alternate endpoint. If that
-        /// endpoint also returns 404, it recurses again with the same address, so the retry only
-        /// ends on some other outcome.
+        /// A 404 from the default endpoint retries once against the alternate endpoint. A 404 from
+        /// any address given by the caller, the alternate one included, is logged and thrown.
         /// </summary>
         public async Task<List<AppInstance>> GetApplicationsInstancesAsync(string baseAddress = "")
         {
@@ -79,10 +78,10 @@ namespace RoseExporter.Services
             {
                 if (response != null)
                 {
-                    if (response.StatusCode == HttpStatusCode.NotFound)
+                    if (response.StatusCode == HttpStatusCode.NotFound && string.IsNullOrWhiteSpace(baseAddress))
                     {
-                        // The retry always passes a non-empty base address, so RoseClient uses
-                        // that alternate endpoint instead of the default one.
+                        // The retry passes a non-empty base address, so RoseClient uses that
+                        // alternate endpoint instead of the default one, and it is not retried.
                         return await GetApplicationsInstancesAsync(Settings.GetRoseEndpoint(true));
                     }
                 }

@@ -3,6 +3,8 @@ using RoseExporter;
 using RoseExporter.Auth;
 using RoseExporter.Resources;
 using RoseExporter.Services;
+using System.Net.Http;
+using System.Reflection;
 
 public class LoginTests
 {
@@ -25,6 +27,26 @@ public class LoginTests
     }
 
     [Fact]
+    public async Task AFailedRefreshOrSignInIsDroppedSoTheNextCallSignsInAnew()
+    {
+        var auth = services.GetRequiredService<AuthProvider>();
+        var token = await auth.GetTokenAsync();
+        token.RefreshToken = "revoked";
+        token.ExpirationDateTime = DateTime.Now.AddSeconds(-1);
+        await Assert.ThrowsAsync<InvalidOperationException>(() => auth.GetTokenAsync());
+        Assert.Equal(User, await auth.GetUserIdAsync());
+
+        // A device code that expired before the user signed in with it.
+        SetAuthCache("DeviceAuthorizationResponse", new DeviceAuthorizationResponse { DeviceCode = "expired", Interval = 1 });
+        SetAuthCache("TokenResponse", null);
+        await Assert.ThrowsAsync<InvalidOperationException>(() => auth.GetTokenAsync());
+        Assert.Equal(User, await auth.GetUserIdAsync());
+    }
+
+    private static void SetAuthCache(string field, object value) =>
+        typeof(AuthProvider).GetField(field, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, value);
+
+    [Fact]
     public async Task ListsTheSubscriptionsAndTheChosenOnesCompanies()
     {
         var exporter = services.GetRequiredService<ExporterService>();
@@ -38,12 +60,37 @@ public class LoginTests
         Assert.Equal([false, false, false, true], companies.Select(c => c.IsDeleted));
     }
 
-    [Fact]
-    public async Task NotFoundRetriesAgainstTheRawEndpoint()
+    [Fact(Timeout = 60000)]
+    public async Task NotFoundRetriesOnceAgainstTheRawEndpoint()
     {
-        var rose = services.GetRequiredService<RoseService>();
-        var instances = await rose.GetApplicationsInstancesAsync(Settings.GetRoseEndpoint() + "gone/");
-        Assert.Equal(2, instances.Count);
+        var gone = Settings.GetRoseEndpoint() + "gone/";
+        await Task.Run(() => TestApp.WithSettings("roseSettings", new() { ["endpointPD"] = gone }, ListsTheSubscriptions));
+        await Task.Run(() => TestApp.WithSettings("roseSettings", new() { ["endpointPD"] = gone, ["endpointPDRaw"] = gone }, FailsToListTheSubscriptions));
+    }
+
+    private static void ListsTheSubscriptions() =>
+        Assert.Equal(2, TestApp.Services().GetRequiredService<RoseService>().GetApplicationsInstancesAsync().GetAwaiter().GetResult().Count);
+
+    private static void FailsToListTheSubscriptions() =>
+        Assert.Throws<HttpRequestException>(() => TestApp.Services().GetRequiredService<RoseService>().GetApplicationsInstancesAsync().GetAwaiter().GetResult());
+
+    [Fact]
+    public void LoginWindowStaysLockedUntilTheCompaniesHaveLoaded()
+    {
+        TestApp.OnUiThread(async () =>
+        {
+            var login = services.GetRequiredService<LoginSubscription>();
+            var subscriptions = TestApp.Control<ComboBox>(login, "SubscriptionSelector");
+            var companies = TestApp.Control<CheckedListBox>(login, "Companies_CheckedList");
+            var companiesWhenUnlocked = new List<int>();
+            subscriptions.EnabledChanged += (sender, e) =>
+            {
+                if (subscriptions.Enabled) companiesWhenUnlocked.Add(companies.Items.Count);
+            };
+            login.Show();
+            await TestApp.Until(() => companies.Items.Count == 4 && companiesWhenUnlocked.Any());
+            Assert.Equal([4], companiesWhenUnlocked);
+        });
     }
 
     [Fact]

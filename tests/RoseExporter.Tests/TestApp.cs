@@ -3,6 +3,7 @@ using RoseExporter;
 using RoseExporter.Resources;
 using RoseExporter.Services;
 using System.Reflection;
+using System.Xml.Linq;
 
 // The services, selection and token are static in the app, so the tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -54,6 +55,25 @@ static class TestApp
         var exporterSelector = Control<ComboBox>(login, "ExporterSelector");
         await Until(() => companies.Items.Count == 4 && exporterSelector.Items.Count == 2);
         return login;
+    }
+
+    /// <summary>
+    /// Runs the body in a new app domain, which reads its own copy of App.config with the given
+    /// settings of a section changed, as a user would edit the file.
+    /// </summary>
+    public static void WithSettings(string section, Dictionary<string, string> settings, CrossAppDomainDelegate body)
+    {
+        var config = XDocument.Load(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile);
+        foreach (var setting in settings)
+        {
+            config.Root.Element(section).Elements("add").Single(e => (string)e.Attribute("key") == setting.Key).SetAttributeValue("value", setting.Value);
+        }
+        var file = Path.GetTempFileName();
+        config.Save(file);
+        var domain = AppDomain.CreateDomain(section, null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = file });
+        domain.DoCallBack(body);
+        AppDomain.Unload(domain);
+        File.Delete(file);
     }
 
     public static T Control<T>(Form form, string name) =>

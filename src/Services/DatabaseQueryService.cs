@@ -2,6 +2,7 @@ using System.Data;
 using RoseExporter.Resources;
 using System.Net.Http;
 using Newtonsoft.Json;
+using System.Text.RegularExpressions;
 
 namespace RoseExporter.Services
 {
@@ -141,10 +142,9 @@ namespace RoseExporter.Services
         {
             try
             {
-                // Splits on every "GO" substring, case-sensitive, not only on batch-separator
-                // lines, so an identifier or text containing "GO" is also cut; empty and
-                // whitespace-only pieces are dropped before each batch is sent on its own.
-                List<string> sqlStatements = GetQuery(SQLQueryFileName).Split(new[] { "GO" }, StringSplitOptions.RemoveEmptyEntries)
+                // Splits only on batch-separator lines, which hold "GO" alone, case-sensitive;
+                // empty and whitespace-only pieces are dropped before each batch is sent on its own.
+                List<string> sqlStatements = Regex.Split(GetQuery(SQLQueryFileName), @"^\s*GO\s*$", RegexOptions.Multiline)
                     .Where(s => !string.IsNullOrWhiteSpace(s))
                     .Select(s => s.TrimStart().TrimEnd())
                     .ToList();

@@ -319,10 +319,9 @@ namespace RoseExporter.Services
                     {
                         if (isToZip)
                         {
-                            // This only changes the extension when the name contains ".xml". If it
-                            // doesn't, the zip path equals the file path, and the file is
-                            // overwritten before it can be read.
-                            using (var fileStream = new FileStream(filePath.Replace(".xml", ".zip"), FileMode.Create))
+                            // The zip takes the file's name with its extension, in any case (.xml or
+                            // .XML), changed to .zip.
+                            using (var fileStream = new FileStream(Path.ChangeExtension(filePath, ".zip"), FileMode.Create))
                             {
                                 using (var archive = new System.IO.Compression.ZipArchive(fileStream, System.IO.Compression.ZipArchiveMode.Create))
                                 {

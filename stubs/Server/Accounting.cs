@@ -88,7 +88,8 @@ public static class Accounting
                   </Header>
                 </AuditFile>
                 """;
-            return Results.File(Encoding.GetEncoding(1252).GetBytes(xml), "application/xml", $"SAFT_{declaration.CompanyKey}_{declaration.Year}.xml");
+            // The name has an upper-case extension, as a server may send it.
+            return Results.File(Encoding.GetEncoding(1252).GetBytes(xml), "application/xml", $"SAFT_{declaration.CompanyKey}_{declaration.Year}.XML");
         });
     }
 

@@ -38,7 +38,7 @@ public class SaftExportTests
         var companyFolder = Path.Combine(folder, "100001_SOUSA");
         foreach (var year in new[] { 2023, 2024 })
         {
-            var bytes = File.ReadAllBytes(Path.Combine(companyFolder, $"SAFT_SOUSA_{year}.xml"));
+            var bytes = File.ReadAllBytes(Path.Combine(companyFolder, $"SAFT_SOUSA_{year}.XML"));
             var text = Encoding.GetEncoding(1252).GetString(bytes);
             Assert.StartsWith("<?xml version=\"1.0\" encoding=\"Windows-1252\"?>", text);
             Assert.Contains($"<CompanyID>SOUSA</CompanyID>", text);
@@ -63,10 +63,10 @@ public class SaftExportTests
         TestApp.OnUiThread(() => exporter.ExportSAFTAsync(new ProgressBar()));
 
         var companyFolder = Path.Combine(folder, "100001_LOJA2");
-        Assert.False(File.Exists(Path.Combine(companyFolder, "SAFT_LOJA2_2024.xml")));
+        Assert.False(File.Exists(Path.Combine(companyFolder, "SAFT_LOJA2_2024.XML")));
         using var zip = ZipFile.OpenRead(Path.Combine(companyFolder, "SAFT_LOJA2_2024.zip"));
         var entry = zip.Entries.Single();
-        Assert.Equal("SAFT_LOJA2_2024.xml", entry.FullName);
+        Assert.Equal("SAFT_LOJA2_2024.XML", entry.FullName);
         using var reader = new StreamReader(entry.Open(), Encoding.GetEncoding(1252));
         Assert.Contains("<FiscalYear>2024</FiscalYear>", reader.ReadToEnd());
     }

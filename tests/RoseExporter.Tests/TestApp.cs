@@ -16,8 +16,9 @@ static class TestApp
     public static ServiceProvider Services()
     {
         Settings.AppEnviroment = "PD";
-        // A fresh selection, as at the program's start.
+        // A fresh selection and fresh counts, as at the program's start.
         typeof(ExporterService).GetProperty(nameof(ExporterService.SelectedInfo)).SetValue(null, new SelectedInfo());
+        ExporterService.ResetXLSXErrors();
         var services = new ServiceCollection();
         typeof(Program).GetMethod("ConfigureServices", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, [services]);
         return services.BuildServiceProvider();

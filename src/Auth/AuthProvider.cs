@@ -43,7 +43,7 @@ namespace RoseExporter.Auth
             if (handler.CanReadToken(authResponse.AccessToken))
             {
                 var token = handler.ReadJwtToken(authResponse.AccessToken);
-                var uniqueIdClaim = token.Claims.FirstOrDefault(c => c.Type == "sub");
+                var uniqueIdClaim = token.Claims.FirstOrDefault(c => c.Type == Settings.UserIdTokenParam);
 
                 return uniqueIdClaim?.Value;
             }

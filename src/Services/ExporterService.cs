@@ -174,7 +174,7 @@ namespace RoseExporter.Services
             // there is no "RepositoryData" entry. Callers test for blank and skip the database
             // query in that case.
             return SelectedInfo?.SelectedInstance != null && SelectedInfo.SelectedInstance.Resources.Any()
-                ? SelectedInfo.SelectedInstance.Resources.Where(s => s.Key == "RepositoryData").Select(s => s.Value).FirstOrDefault()
+                ? SelectedInfo.SelectedInstance.Resources.Where(s => s.Key == Settings.ConnectionString).Select(s => s.Value).FirstOrDefault()
                 : string.Empty;
         }
 

@@ -121,7 +121,7 @@ namespace RoseExporter.Services
                         {
                             // Must match the folder name used in BuildXlsxFileForCompany, or the
                             // zip would point at the wrong folder.
-                            var subFolderName = string.Format("{0}_{1}", subscriptionInfo.SelectedInstance.Key, company);
+                            var subFolderName = string.Format(ExporterService.FolderFormat, subscriptionInfo.SelectedInstance.Key, company);
                             var folderPath = Path.Combine(ExporterService.FolderToSaveDocuments, subFolderName);
                             var filePath = string.Format(ZipFileFormat, folderPath);
                             // CreateFromDirectory throws if the archive already exists, so a
@@ -150,7 +150,7 @@ namespace RoseExporter.Services
             string company,
             XlsxFileSettings fileSetting)
         {
-            var subFolderName = string.Format("{0}_{1}", appInstance, company);
+            var subFolderName = string.Format(ExporterService.FolderFormat, appInstance, company);
             var fileName = $"{appInstance}_{company}_{fileSetting.OutputFileName}.xlsx";
             var folderPath = Path.Combine(ExporterService.FolderToSaveDocuments, subFolderName);
             var filePath = Path.Combine(folderPath, fileName);

@@ -15,11 +15,7 @@ namespace RoseExporter.Services
         internal const string Year = "Year";
 
         internal const string SelectCompaniesQuery = "SELECT [Id], [NaturalKey], [IsDeleted] FROM [CorePatterns].[Companies]";
-        /// <summary>
-        /// The doubled braces become a literal {0} after interpolation, which string.Format later
-        /// replaces with the company id.
-        /// </summary>
-        internal const string SelectFinancialYearsQuery = $"SELECT [Year], [Id] FROM FinancialCore.FinancialYears where [YearTypeId] = 'B8FC43A0-9713-419A-92A4-122BAACAAC84' AND [CompanyId] = '{{0}}'";
+        internal const string SelectFinancialYearsQuery = "SELECT [Year], [Id] FROM FinancialCore.FinancialYears where [YearTypeId] = 'B8FC43A0-9713-419A-92A4-122BAACAAC84' AND [CompanyId] = '{0}'";
 
         private const string ProxyEndpointRequest = "api/ExecQuery";
         private const string SQLQueryFileLocation = "RoseExporter.SQLQueries.";

@@ -1,3 +1,4 @@
+using Primavera.Juice.Apps.Client.Rest.Models;
 using RoseExporter.Resources;
 using RoseExporter.Services;
 using System;
@@ -136,12 +137,12 @@ namespace RoseExporter
                 return;
             }
 
-            Primavera.Juice.Apps.Client.Rest.Models.AppInstance selectAppInstance = SubscriptionSelector.SelectedItem as Primavera.Juice.Apps.Client.Rest.Models.AppInstance;
+            AppInstance selectAppInstance = SubscriptionSelector.SelectedItem as AppInstance;
             // Reselecting the current subscription does not reload its companies. SelectedInfo is
             // static, so it may be set when this form opens.
             if (ExporterService.SelectedInfo.SelectedInstance == null || selectAppInstance != null && selectAppInstance.Key != ExporterService.SelectedInfo.SelectedInstance.Key)
             {
-                exporterService.SelectSubscription(SubscriptionSelector.SelectedItem as Primavera.Juice.Apps.Client.Rest.Models.AppInstance);
+                exporterService.SelectSubscription(selectAppInstance);
                 await (companiesLoading = GetCompanies());
             }
         }
@@ -213,7 +214,7 @@ namespace RoseExporter
             }
         }
 
-        private void UnlockForm(bool lockForm = true)
+        private void UnlockForm()
         {
             LockForm(false);
             SelectAllCompanies_CheckBox.Enabled = (ExporterSelector.SelectedItem as ExportType)?.Type != ExportTypeEnum.SAF_T;

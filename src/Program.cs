@@ -29,7 +29,7 @@ namespace RoseExporter
 
             // The login form is resolved before the environment is set. Any code that reads
             // Settings while being constructed sees an empty environment and gets unsuffixed keys.
-            var _loginSubscription = serviceProvider.GetRequiredService<LoginSubscription>();
+            var loginSubscription = serviceProvider.GetRequiredService<LoginSubscription>();
 
             // Production is the default when no switch is given. Only the first recognised switch
             // counts because each branch breaks, so "/st /dv" selects staging. Any other argument
@@ -55,7 +55,7 @@ namespace RoseExporter
                 }
             }
 
-            Application.Run(_loginSubscription);
+            Application.Run(loginSubscription);
         }
 
         /// <summary>

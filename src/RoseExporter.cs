@@ -24,8 +24,7 @@ namespace RoseExporter
         private async void RoseExporter_Load(object sender, EventArgs e)
         {
             Version_Lbl.Text = "Versão: " + Application.ProductVersion;
-            var form = Control.FromHandle(this.Handle);
-            form.Text = "Exportador Rose - " + ExporterService.SelectedInfo.SelectedInstance.Key + " - " +
+            Text = "Exportador Rose - " + ExporterService.SelectedInfo.SelectedInstance.Key + " - " +
                 ExporterService.SelectedInfo.SelectedInstance.Description;
 
             progressBarExport.Hide();
@@ -53,13 +52,13 @@ namespace RoseExporter
 
         private void LockForm(bool lockForm = true)
         {
-            foreach (Control contoller in Controls)
+            foreach (Control control in Controls)
             {
-                contoller.Enabled = !lockForm;
+                control.Enabled = !lockForm;
             }
         }
 
-        private void UnlockForm(bool lockForm = true)
+        private void UnlockForm()
         {
             LockForm(false);
         }

@@ -5,9 +5,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Net.Http;
-using System.Security.Cryptography;
 using System.Windows.Forms;
-using static System.Windows.Forms.VisualStyles.VisualStyleElement.ListView;
 
 namespace RoseExporter
 {
@@ -36,7 +34,7 @@ namespace RoseExporter
         private async void SaftExporter_Load(object sender, EventArgs e)
         {
             Version_Lbl.Text = "Versão: " + Application.ProductVersion;
-            Form.FromHandle(this.Handle).Text = $"Exportador Rose - {ExporterService.SelectedInfo.SelectedInstance.Key} - {ExporterService.SelectedInfo.SelectedInstance.Description}";
+            Text = $"Exportador Rose - {ExporterService.SelectedInfo.SelectedInstance.Key} - {ExporterService.SelectedInfo.SelectedInstance.Description}";
             progressBarExport.Hide();
             GetYears();
             ExporterService.SetSelectedFolder(SelectFolder_btn);
@@ -59,11 +57,8 @@ namespace RoseExporter
             // item just added only while the list starts empty.
             IEnumerable<(FinancialYear value, int index)> years = (await exporterService.GetFinancialYearsAsync()).OrderBy(s => s.Year)
                 .Select((value, index) => (value, index));
-            foreach (var year in years)
+            foreach (var (fy, i) in years)
             {
-                FinancialYear fy = year.value;
-                int i = year.index;
-
                 //Add the years to the list
                 YearsToExport_CheckedList.Items.Add(fy);
 
@@ -87,7 +82,7 @@ namespace RoseExporter
         /// <summary>
         /// Unlock the form
         /// </summary>
-        private void UnlockForm(bool lockForm = true)
+        private void UnlockForm()
         {
             LockForm(false);
         }
@@ -125,7 +120,7 @@ namespace RoseExporter
                 // The default log info is cleared after every export, whether it succeeded or
                 // failed.
                 LoggerService.SetDefaultLogInfo(string.Empty);
-                UnlockForm(true);
+                UnlockForm();
                 progressBarExport.Hide();
             }
         }
@@ -246,7 +241,7 @@ namespace RoseExporter
             }
             finally
             {
-                UnlockForm(true);
+                UnlockForm();
             }
         }
     }

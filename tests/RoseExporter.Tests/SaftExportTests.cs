@@ -24,7 +24,6 @@ public class SaftExportTests
         var folder = await TestApp.Select(exporter, "SOUSA");
         exporter.SelectedYears([YearWithoutCalendar, .. await exporter.GetFinancialYearsAsync()]);
         exporter.SetToZip(false);
-        ExporterService.ResetSAFTErrors();
         var messages = new List<string>();
 
         TestApp.OnUiThread(async () =>
@@ -41,7 +40,7 @@ public class SaftExportTests
             var bytes = File.ReadAllBytes(Path.Combine(companyFolder, $"SAFT_SOUSA_{year}.XML"));
             var text = Encoding.GetEncoding(1252).GetString(bytes);
             Assert.StartsWith("<?xml version=\"1.0\" encoding=\"Windows-1252\"?>", text);
-            Assert.Contains($"<CompanyID>SOUSA</CompanyID>", text);
+            Assert.Contains("<CompanyID>SOUSA</CompanyID>", text);
             Assert.Contains($"<FiscalYear>{year}</FiscalYear>", text);
             Assert.Contains($"<StartDate>{year}-01-01</StartDate>", text);
             Assert.Contains($"<EndDate>{year}-12-31</EndDate>", text);

@@ -19,6 +19,7 @@ static class TestApp
         // A fresh selection and fresh counts, as at the program's start.
         typeof(ExporterService).GetProperty(nameof(ExporterService.SelectedInfo)).SetValue(null, new SelectedInfo());
         ExporterService.ResetXLSXErrors();
+        ExporterService.ResetSAFTErrors();
         var services = new ServiceCollection();
         typeof(Program).GetMethod("ConfigureServices", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, [services]);
         return services.BuildServiceProvider();

@@ -21,7 +21,6 @@ public class WorkbookExportTests
         var folder = await TestApp.Select(exporter, "SOUSA", "LOJA2", "NOVA");
         exporter.SelectedFiles(SpreadsheetService.XlsxFilesSettings.Files);
         exporter.SetToZip(true);
-        ExporterService.ResetXLSXErrors();
 
         TestApp.OnUiThread(() => SpreadsheetService.BuildXlsxFiles(new ProgressBar()));
 
